@@ -1,0 +1,9 @@
+namespace PlataformaMobile.Droid.Util
+{
+    public class Constantes
+    {
+        public Constantes()
+        {
+        }
+    }
+}
