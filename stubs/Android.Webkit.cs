@@ -1,0 +1,110 @@
+// Stand-in de Android.Webkit do aparelho stand-in: um WebView que busca de verdade suas páginas por HTTP e mostra
+// os scripts que roda; a página (um teste) chama os objetos de AddJavascriptInterface, toca links e pede permissões.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Android.Views;
+
+#pragma warning disable CS0612
+
+namespace Android.Webkit
+{
+    public class JavascriptInterfaceAttribute : Attribute { }
+    public interface IWebResourceRequest { }
+
+    public class WebResourceError : Java.Lang.Object
+    {
+        public string DescriptionFormatted { get; }
+        public WebResourceError(string descricao) => DescriptionFormatted = descricao;
+    }
+
+    public class WebSettings : Java.Lang.Object
+    {
+        public bool JavaScriptEnabled { get; set; }
+        public bool DomStorageEnabled { get; set; }
+        public bool DatabaseEnabled { get; set; }
+        public bool AllowFileAccess { get; set; }
+        public bool AllowContentAccess { get; set; }
+        public bool AllowFileAccessFromFileURLs { get; set; }
+        public bool AllowUniversalAccessFromFileURLs { get; set; }
+    }
+
+    public class WebViewClient : Java.Lang.Object
+    {
+        public virtual void OnPageFinished(WebView view, string url) { }
+        public virtual void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error) { }
+        [Obsolete] public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
+    }
+
+    public class WebChromeClient : Java.Lang.Object
+    {
+        public virtual void OnPermissionRequest(PermissionRequest request) { }
+    }
+
+    public class PermissionRequest : Java.Lang.Object
+    {
+        readonly string[] recursos;
+
+        public PermissionRequest(string[] recursos) => this.recursos = recursos;
+        public string[] Concedidos { get; private set; }
+        public string[] GetResources() => recursos;
+
+        public void Grant(string[] resources)
+        {
+            Concedidos = resources;
+            Dispositivo.Mostrar("permissão concedida: " + string.Join(", ", resources));
+        }
+    }
+
+    public class WebView : View
+    {
+        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        readonly List<string> historico = new List<string>();
+        WebViewClient cliente;
+        WebChromeClient cromo;
+
+        public WebSettings Settings { get; } = new WebSettings();
+        public Dictionary<string, Java.Lang.Object> Interfaces { get; } = new Dictionary<string, Java.Lang.Object>();
+        public bool IsFocused => true;
+        public bool CanGoBack() => historico.Count > 1;
+        public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => Interfaces[interfaceName] = obj;
+        public void SetWebViewClient(WebViewClient client) => cliente = client;
+        public void SetWebChromeClient(WebChromeClient client) => cromo = client;
+
+        // Uma página pedida por GET; um status de erro ainda termina a página, como no Android.
+        public void LoadUrl(string url)
+        {
+            if (url.StartsWith("javascript:"))
+            {
+                Dispositivo.Mostrar("script: " + url);
+                return;
+            }
+            try
+            {
+                using var resposta = http.Send(new HttpRequestMessage(HttpMethod.Get, url));
+                historico.Add(url);
+                Dispositivo.Mostrar("página: " + url + " (" + (int)resposta.StatusCode + ")");
+                Dispositivo.Postar(0, () => cliente?.OnPageFinished(this, url));
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                Dispositivo.Postar(0, () => cliente?.OnReceivedError(this, null, new WebResourceError(e.Message)));
+            }
+        }
+
+        // A pessoa toca um link da página.
+        public void Tocar(string url)
+        {
+            if (cliente == null || !cliente.ShouldOverrideUrlLoading(this, url))
+                LoadUrl(url);
+        }
+
+        public PermissionRequest PedirPermissao(params string[] recursos)
+        {
+            var pedido = new PermissionRequest(recursos);
+            cromo?.OnPermissionRequest(pedido);
+            return pedido;
+        }
+    }
+}

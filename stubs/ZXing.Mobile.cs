@@ -1,0 +1,58 @@
+// Stand-in do ZXing.Net.Mobile (não servido): lê os quadros da câmera do aparelho stand-in e entrega a
+// decodificação ao ZXing.Net servido, só nos formatos de PossibleFormats.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Android;
+using Android.App;
+using Android.Views;
+
+namespace ZXing.Mobile
+{
+    public class MobileBarcodeScanningOptions
+    {
+        public List<BarcodeFormat> PossibleFormats { get; set; }
+        public bool? AutoRotate { get; set; }
+    }
+
+    public class MobileBarcodeScanner
+    {
+        Action<byte[], int, int> leitor;
+
+        public bool UseCustomOverlay { get; set; }
+        public string TopText { get; set; }
+        public View CustomOverlay { get; set; }
+
+        public static void Initialize(Application app) { }
+        public void AutoFocus() { }
+
+        // Chama de volta a cada código lido, até Cancel.
+        public void ScanContinuously(MobileBarcodeScanningOptions options, Action<Result> scanHandler)
+        {
+            var decodificador = new BarcodeReaderGeneric { AutoRotate = options.AutoRotate ?? false };
+            decodificador.Options.PossibleFormats = options.PossibleFormats;
+            Cancel();
+            leitor = (pixels, largura, altura) =>
+            {
+                var resultado = decodificador.Decode(new RGBLuminanceSource(pixels, largura, altura, RGBLuminanceSource.BitmapFormat.BGRA32));
+                if (resultado != null)
+                    scanHandler(resultado);
+            };
+            Dispositivo.Camera.Add(leitor);
+            Dispositivo.Mostrar("scanner: " + TopText);
+        }
+
+        public Task<Result> Scan(MobileBarcodeScanningOptions options)
+        {
+            var tarefa = new TaskCompletionSource<Result>();
+            ScanContinuously(options, resultado =>
+            {
+                Cancel();
+                tarefa.TrySetResult(resultado);
+            });
+            return tarefa.Task;
+        }
+
+        public void Cancel() => Dispositivo.Camera.Remove(leitor);
+    }
+}
