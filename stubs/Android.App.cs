@@ -1,5 +1,4 @@
-// Stand-in de Android.App, Android.Content e Android.OS do aparelho stand-in: atividades, serviços, intents,
-// difusões, alarmes, notificações, diálogos, preferências e o laço principal (Handler).
+// Stand-in do aparelho Android: Android.App, Android.Content e Android.OS.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,6 @@ using Android.Views;
 
 namespace Android.App
 {
-    [AttributeUsage(AttributeTargets.Class)]
     public class ActivityAttribute : Attribute
     {
         public string Label, Theme, Icon;
@@ -31,7 +29,6 @@ namespace Android.App
     {
         View conteudo;
 
-        public Intent Intent { get; set; }
         public Window Window { get; } = new Window();
         public Application Application => Dispositivo.Aplicacao;
 

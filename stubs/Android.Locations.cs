@@ -1,5 +1,4 @@
-// Stand-in de Android.Locations e Android.Net do aparelho stand-in: provedores de localização que o teste liga ou
-// desliga, a última posição, e a rede ligada ou não.
+// Stand-in do aparelho Android: Android.Locations e Android.Net.
 using System;
 using System.Linq;
 using Android.OS;
@@ -38,7 +37,6 @@ namespace Android.Locations
         {
             if (provider == null)
                 throw new ArgumentException("invalid provider: null");
-            Dispositivo.Ouvintes.Add(listener);
             Dispositivo.Mostrar("localização pedida: " + provider + " para " + listener.GetType().Name);
         }
 

@@ -1,5 +1,4 @@
-// Stand-in das bibliotecas de suporte do Android (Xamarin.Android.Support, não servidas): AppCompatActivity e
-// as notificações compatíveis, sobre o aparelho stand-in.
+// Stand-in do Xamarin.Android.Support (não servido), sobre o aparelho stand-in.
 using Android.App;
 using Android.Content;
 
@@ -20,27 +19,14 @@ namespace Android.Support.V4.App
             public Builder SetAutoCancel(bool autoCancel) => this;
             public Notification Build() => notificacao;
 
-            public Builder SetSmallIcon(int icon)
-            {
-                notificacao.Icon = icon;
-                return this;
-            }
+            public Builder SetSmallIcon(int icon) => Com(() => notificacao.Icon = icon);
+            public Builder SetContentTitle(string title) => Com(() => notificacao.Titulo = title);
+            public Builder SetContentText(string text) => Com(() => notificacao.Texto = text);
+            public Builder SetContentIntent(PendingIntent intent) => Com(() => notificacao.ContentIntent = intent);
 
-            public Builder SetContentTitle(string title)
+            Builder Com(System.Action muda)
             {
-                notificacao.Titulo = title;
-                return this;
-            }
-
-            public Builder SetContentText(string text)
-            {
-                notificacao.Texto = text;
-                return this;
-            }
-
-            public Builder SetContentIntent(PendingIntent intent)
-            {
-                notificacao.ContentIntent = intent;
+                muda();
                 return this;
             }
         }

@@ -1,5 +1,4 @@
-// Stand-in de Android.Views, Android.Widget e Android.Graphics do aparelho stand-in: vistas inflar dos layouts
-// do próprio app, janela, toasts e cores.
+// Stand-in do aparelho Android: Android.Views, Android.Widget e Android.Graphics.
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;

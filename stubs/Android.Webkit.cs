@@ -1,9 +1,7 @@
-// Stand-in de Android.Webkit do aparelho stand-in: um WebView que busca de verdade suas páginas por HTTP e mostra
-// os scripts que roda; a página (um teste) chama os objetos de AddJavascriptInterface, toca links e pede permissões.
+// Stand-in do aparelho Android: Android.Webkit, um WebView que busca suas páginas por HTTP.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Threading.Tasks;
 using Android.Views;
 
 #pragma warning disable CS0612
@@ -87,7 +85,7 @@ namespace Android.Webkit
                 Dispositivo.Mostrar("página: " + url + " (" + (int)resposta.StatusCode + ")");
                 Dispositivo.Postar(0, () => cliente?.OnPageFinished(this, url));
             }
-            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            catch (Exception e)
             {
                 Dispositivo.Postar(0, () => cliente?.OnReceivedError(this, null, new WebResourceError(e.Message)));
             }

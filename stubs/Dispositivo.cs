@@ -1,5 +1,4 @@
-// Stand-in do aparelho Android (não é o Android): um laço principal em tempo do aparelho, o estado que o exemplo
-// e os testes ajustam (rede, provedores de localização, câmera) e o que uma pessoa veria na tela, impresso e guardado.
+// Stand-in do aparelho Android: o laço principal, o estado que o exemplo e os testes ajustam e a tela.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,8 +29,7 @@ namespace Android
         public static List<Dialog> Dialogos { get; private set; }
         public static bool Rede { get; set; }
         public static Dictionary<string, bool> Provedores { get; private set; }
-        public static Location UltimaLocalizacao { get; private set; }
-        internal static List<ILocationListener> Ouvintes;
+        public static Location UltimaLocalizacao { get; set; }
         internal static List<(BroadcastReceiver receptor, IntentFilter filtro, Context contexto)> Receptores;
         internal static Dictionary<string, Dictionary<string, string>> Preferencias;
         internal static List<Action<byte[], int, int>> Camera;
@@ -53,7 +51,6 @@ namespace Android
             Rede = true;
             Provedores = new Dictionary<string, bool> { ["gps"] = true, ["network"] = true };
             UltimaLocalizacao = null;
-            Ouvintes = new List<ILocationListener>();
             Receptores = new List<(BroadcastReceiver, IntentFilter, Context)>();
             Preferencias = new Dictionary<string, Dictionary<string, string>>();
             Camera = new List<Action<byte[], int, int>>();
@@ -99,7 +96,6 @@ namespace Android
                 return;
             }
             var atividade = (Activity)Activator.CreateInstance(intent.Componente);
-            atividade.Intent = intent;
             Atividades.Add(atividade);
             Mostrar("aberta: " + intent.Componente.Name + string.Concat(intent.Extras.Select(e => " " + e.Key + "=" + e.Value)));
             atividade.Iniciar();
@@ -121,13 +117,6 @@ namespace Android
         {
             foreach (var r in Receptores.Where(r => r.filtro.Action == intent.Action).ToList())
                 r.receptor.OnReceive(r.contexto, intent);
-        }
-
-        public static void NovaLocalizacao(double latitude, double longitude)
-        {
-            UltimaLocalizacao = new Location("gps") { Latitude = latitude, Longitude = longitude };
-            foreach (var ouvinte in Ouvintes.ToList())
-                ouvinte.OnLocationChanged(UltimaLocalizacao);
         }
 
         // Um quadro da câmera, em BGRA de 32 bits.

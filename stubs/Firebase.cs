@@ -1,5 +1,4 @@
-// Stand-in simples do serviço de push (Firebase Cloud Messaging, não servido): ServicoPush faz a parte do
-// Firebase no aparelho stand-in, emitindo o token e entregando mensagens aos serviços do app.
+// Stand-in simples do serviço de push (Firebase, não servido); ServicoPush faz a parte do Firebase.
 using System;
 using System.Collections.Generic;
 using Android;

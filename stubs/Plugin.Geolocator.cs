@@ -1,5 +1,4 @@
-// Stand-in do Xam.Plugin.Geolocator (não servido): a geolocalização está ligada quando o GPS ou a rede do
-// aparelho stand-in está.
+// Stand-in do Xam.Plugin.Geolocator (não servido), sobre o aparelho stand-in.
 using Android;
 
 namespace Plugin.Geolocator

@@ -1,5 +1,4 @@
-// Stand-in do ZXing.Net.Mobile (não servido): lê os quadros da câmera do aparelho stand-in e entrega a
-// decodificação ao ZXing.Net servido, só nos formatos de PossibleFormats.
+// Stand-in do ZXing.Net.Mobile (não servido): lê a câmera do aparelho stand-in com o ZXing.Net servido.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
