@@ -1,5 +1,4 @@
-// O início do app no aparelho stand-in: põe o endereço do servidor na configuração URL do app, abre o app como um
-// toque no ícone e roda o aparelho por 65 s de tempo do aparelho, mostrando o que a tela mostra.
+// O início no aparelho stand-in: põe o servidor na configuração URL, abre o app como um toque no ícone e roda 65 s.
 using System;
 using Android;
 using Android.Content;

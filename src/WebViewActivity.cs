@@ -85,13 +85,20 @@ namespace PlataformaMobile.Droid
                     else
                     {
                         if (!loadFinished)
-                            progressBar.Show();
+                            progressBar?.Show();
 
                         timerFinished = true;
                     }
                 }, 1000);
             }
         }
+
+        protected override void OnDestroy()
+        {
+            locationManager.RemoveUpdates(this);
+            base.OnDestroy();
+        }
+
         public override void OnBackPressed()
         {
             var webview = FindViewById<WebView>(Resource.Id.webView);
@@ -161,6 +168,9 @@ namespace PlataformaMobile.Droid
 
         public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
         {
+            if (!request.IsForMainFrame)
+                return;
+
             progressBar.SetMessage("Ocorreu um errro, tente novamente!\n" + error.DescriptionFormatted);
 
             if (!progressBar.IsShowing)
@@ -183,7 +193,7 @@ namespace PlataformaMobile.Droid
                 mActivity.StartActivity(dialIntent);
                 return true;
             }
-            if (!url.StartsWith(TempData.URL) || url.Contains("imprimirPreVenda"))
+            if (!url.StartsWith(TempData.URL + "/") || url.Contains("imprimirPreVenda"))
             {
                 var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
                 mActivity.StartActivity(intent);
@@ -199,7 +209,10 @@ namespace PlataformaMobile.Droid
     {
         public override void OnPermissionRequest(PermissionRequest request)
         {
-            request.Grant(request.GetResources());
+            if (request.Origin.ToString().StartsWith(TempData.URL + "/"))
+                request.Grant(request.GetResources());
+            else
+                request.Deny();
         }
     }
 
@@ -244,8 +257,15 @@ namespace PlataformaMobile.Droid
 
         private async void AtualizaToken()
         {
-            var restService = new RestService();
-            await restService.AtualizaToken();
+            try
+            {
+                var restService = new RestService();
+                await restService.AtualizaToken();
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(context, ex.Message, ToastLength.Long).Show();
+            }
         }
 
         [Android.Webkit.JavascriptInterface]

@@ -29,7 +29,7 @@ namespace Android.App
     {
         View conteudo;
 
-        public Window Window { get; } = new Window();
+        public Window Window { get; } = new();
         public Application Application => Dispositivo.Aplicacao;
 
         internal void Iniciar()
@@ -40,6 +40,7 @@ namespace Android.App
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnResume() { }
+        protected virtual void OnDestroy() { }
         public virtual void OnBackPressed() => Finish();
         public void SetContentView(int layoutResID) => conteudo = Dispositivo.Inflar(layoutResID);
         public T FindViewById<T>(int id) where T : View => conteudo?.FindViewById<T>(id);
@@ -47,8 +48,10 @@ namespace Android.App
 
         public void Finish()
         {
-            if (Dispositivo.Atividades.Remove(this))
-                Dispositivo.Mostrar("fechada: " + GetType().Name);
+            if (!Dispositivo.Atividades.Remove(this))
+                return;
+            Dispositivo.Mostrar("fechada: " + GetType().Name);
+            OnDestroy();
         }
 
         public void FinishAffinity()
@@ -69,7 +72,7 @@ namespace Android.App
     public enum StartCommandResult { Sticky = 1 }
     [Flags] public enum StartCommandFlags { }
     public enum AlarmType { ElapsedRealtimeWakeup = 2 }
-    [Flags] public enum PendingIntentFlags { Immutable = 67108864, CancelCurrent = 268435456 }
+    [Flags] public enum PendingIntentFlags { Immutable = 67108864, UpdateCurrent = 134217728, CancelCurrent = 268435456 }
     public enum NotificationImportance { Default = 3 }
 
     public class PendingIntent : Java.Lang.Object
@@ -77,9 +80,17 @@ namespace Android.App
         Context contexto;
         Intent intent;
         bool difusao;
+        internal bool cancelado;
 
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new PendingIntent { contexto = context, intent = intent };
+        // O mesmo código e atividade devolvem o PendingIntent que já existe; UpdateCurrent troca seus extras.
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            if (!Dispositivo.Pendentes.TryGetValue((requestCode, intent.Componente), out var pendente))
+                Dispositivo.Pendentes[(requestCode, intent.Componente)] = pendente = new PendingIntent { contexto = context, intent = intent };
+            else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                pendente.intent = intent;
+            return pendente;
+        }
 
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
             new PendingIntent { contexto = context, intent = intent, difusao = true };
@@ -99,11 +110,15 @@ namespace Android.App
         {
             void Disparar()
             {
+                if (operation.cancelado)
+                    return;
                 operation.Send();
                 Dispositivo.Postar(intervalMillis, Disparar);
             }
             Dispositivo.Postar(Math.Max(0, triggerAtMillis - Dispositivo.Agora), Disparar);
         }
+
+        public void Cancel(PendingIntent operation) => operation.cancelado = true;
     }
 
     public class Notification : Java.Lang.Object
@@ -169,7 +184,7 @@ namespace Android.App
     {
         public class Builder : Java.Lang.Object
         {
-            readonly AlertDialog dialogo = new AlertDialog();
+            readonly AlertDialog dialogo = new();
 
             public Builder(Context context) { }
             public void SetTitle(string title) => dialogo.SetTitle(title);
@@ -207,6 +222,7 @@ namespace Android.Content
         public void StartActivity(Intent intent) => Dispositivo.Abrir(intent);
         public void StartService(Intent service) => Dispositivo.Servico(service.Componente).OnStartCommand(service, 0, 1);
         public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => Dispositivo.Receptores.Add((receiver, filter, this));
+        public void UnregisterReceiver(BroadcastReceiver receiver) => Dispositivo.Receptores.RemoveAll(r => r.receptor == receiver);
     }
 
     public class Intent : Java.Lang.Object
@@ -216,7 +232,7 @@ namespace Android.Content
         public string Action { get; }
         public Net.Uri Data { get; }
         public Type Componente { get; }
-        public Dictionary<string, string> Extras { get; } = new Dictionary<string, string>();
+        public Dictionary<string, string> Extras { get; } = new();
 
         public Intent(string action, Net.Uri uri = null)
         {
@@ -264,7 +280,7 @@ namespace Android.Content
     // Preferências guardadas por nome, em memória; o que o editor põe só fica com Commit.
     class Preferencias : ISharedPreferences, ISharedPreferencesEditor
     {
-        readonly Dictionary<string, string> dados, pendentes = new Dictionary<string, string>();
+        readonly Dictionary<string, string> dados, pendentes = new();
 
         public Preferencias(string nome) =>
             dados = Dispositivo.Preferencias.TryGetValue(nome, out var d) ? d : Dispositivo.Preferencias[nome] = new Dictionary<string, string>();
@@ -312,19 +328,22 @@ namespace Android.OS
     }
 
     // Um só laço principal: o HandlerThread divide o do aparelho.
-    public class Looper : Java.Lang.Object { }
+    public class Looper : Java.Lang.Object
+    {
+        public void Quit() { }
+    }
 
     public class HandlerThread : Java.Lang.Object
     {
         public HandlerThread(string name) { }
-        public int Priority { get; set; }
-        public Looper Looper { get; } = new Looper();
+        public int Priority;
+        public Looper Looper { get; } = new();
         public void Start() { }
     }
 
     public class Message : Java.Lang.Object
     {
-        public int Arg1 { get; set; }
+        public int Arg1;
     }
 
     public class Handler : Java.Lang.Object

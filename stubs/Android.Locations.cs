@@ -18,14 +18,14 @@ namespace Android.Locations
 
     public class Criteria : Java.Lang.Object
     {
-        public Accuracy Accuracy { get; set; }
+        public Accuracy Accuracy;
     }
 
     public class Location : Java.Lang.Object
     {
         public Location(string provider) { }
-        public double Latitude { get; set; }
-        public double Longitude { get; set; }
+        public double Latitude;
+        public double Longitude;
     }
 
     public class LocationManager : Java.Lang.Object
@@ -37,8 +37,11 @@ namespace Android.Locations
         {
             if (provider == null)
                 throw new ArgumentException("invalid provider: null");
+            Dispositivo.Ouvintes.Add(listener);
             Dispositivo.Mostrar("localização pedida: " + provider + " para " + listener.GetType().Name);
         }
+
+        public void RemoveUpdates(ILocationListener listener) => Dispositivo.Ouvintes.RemoveAll(o => o == listener);
 
         public Location GetLastKnownLocation(string provider) => Dispositivo.UltimaLocalizacao;
     }

@@ -13,22 +13,16 @@ namespace Android.Support.V4.App
     {
         public class Builder : Java.Lang.Object
         {
-            readonly Notification notificacao = new Notification();
+            readonly Notification notificacao = new();
 
             public Builder(Context context, string channelId) => notificacao.ChannelId = channelId;
             public Builder SetAutoCancel(bool autoCancel) => this;
             public Notification Build() => notificacao;
 
-            public Builder SetSmallIcon(int icon) => Com(() => notificacao.Icon = icon);
-            public Builder SetContentTitle(string title) => Com(() => notificacao.Titulo = title);
-            public Builder SetContentText(string text) => Com(() => notificacao.Texto = text);
-            public Builder SetContentIntent(PendingIntent intent) => Com(() => notificacao.ContentIntent = intent);
-
-            Builder Com(System.Action muda)
-            {
-                muda();
-                return this;
-            }
+            public Builder SetSmallIcon(int icon) { notificacao.Icon = icon; return this; }
+            public Builder SetContentTitle(string title) { notificacao.Titulo = title; return this; }
+            public Builder SetContentText(string text) { notificacao.Texto = text; return this; }
+            public Builder SetContentIntent(PendingIntent intent) { notificacao.ContentIntent = intent; return this; }
         }
     }
 

@@ -9,17 +9,17 @@ namespace Android.Views
 {
     public class View : Java.Lang.Object
     {
-        public int Id { get; set; }
-        public List<View> Filhos { get; } = new List<View>();
-        public ViewStates Visibility { get; set; }
-        public Drawable Background { get; set; }
+        public int Id;
+        public List<View> Filhos { get; } = new();
+        public ViewStates Visibility;
+        public Drawable Background;
 
         public T FindViewById<T>(int id) where T : View =>
             Id == id ? (T)this : Filhos.Select(f => f.FindViewById<T>(id)).FirstOrDefault(v => v != null);
     }
 
     public class ViewGroup : View { }
-    public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+    public enum ViewStates { Visible = 0 }
     [System.Flags] public enum WindowManagerFlags { TranslucentStatus = 67108864, DrawsSystemBarBackgrounds = int.MinValue }
 
     public class LayoutInflater : Java.Lang.Object

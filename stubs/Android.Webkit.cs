@@ -9,7 +9,12 @@ using Android.Views;
 namespace Android.Webkit
 {
     public class JavascriptInterfaceAttribute : Attribute { }
-    public interface IWebResourceRequest { }
+    public interface IWebResourceRequest
+    {
+        bool IsForMainFrame { get; }
+    }
+
+    record Pedido(bool IsForMainFrame) : IWebResourceRequest;
 
     public class WebResourceError : Java.Lang.Object
     {
@@ -19,13 +24,7 @@ namespace Android.Webkit
 
     public class WebSettings : Java.Lang.Object
     {
-        public bool JavaScriptEnabled { get; set; }
-        public bool DomStorageEnabled { get; set; }
-        public bool DatabaseEnabled { get; set; }
-        public bool AllowFileAccess { get; set; }
-        public bool AllowContentAccess { get; set; }
-        public bool AllowFileAccessFromFileURLs { get; set; }
-        public bool AllowUniversalAccessFromFileURLs { get; set; }
+        public bool JavaScriptEnabled, DomStorageEnabled, DatabaseEnabled, AllowFileAccess, AllowContentAccess, AllowFileAccessFromFileURLs, AllowUniversalAccessFromFileURLs;
     }
 
     public class WebViewClient : Java.Lang.Object
@@ -44,9 +43,16 @@ namespace Android.Webkit
     {
         readonly string[] recursos;
 
-        public PermissionRequest(string[] recursos) => this.recursos = recursos;
+        public PermissionRequest(string origem, string[] recursos)
+        {
+            Origin = Net.Uri.Parse(origem);
+            this.recursos = recursos;
+        }
+
+        public Net.Uri Origin { get; }
         public string[] Concedidos { get; private set; }
         public string[] GetResources() => recursos;
+        public void Deny() => Dispositivo.Mostrar("permissão negada a " + Origin);
 
         public void Grant(string[] resources)
         {
@@ -58,12 +64,12 @@ namespace Android.Webkit
     public class WebView : View
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-        readonly List<string> historico = new List<string>();
+        readonly List<string> historico = new();
         WebViewClient cliente;
         WebChromeClient cromo;
 
-        public WebSettings Settings { get; } = new WebSettings();
-        public Dictionary<string, Java.Lang.Object> Interfaces { get; } = new Dictionary<string, Java.Lang.Object>();
+        public WebSettings Settings { get; } = new();
+        public Dictionary<string, Java.Lang.Object> Interfaces { get; } = new();
         public bool IsFocused => true;
         public bool CanGoBack() => historico.Count > 1;
         public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => Interfaces[interfaceName] = obj;
@@ -87,7 +93,7 @@ namespace Android.Webkit
             }
             catch (Exception e)
             {
-                Dispositivo.Postar(0, () => cliente?.OnReceivedError(this, null, new WebResourceError(e.Message)));
+                Dispositivo.Postar(0, () => cliente?.OnReceivedError(this, new Pedido(true), new WebResourceError(e.Message)));
             }
         }
 
@@ -98,9 +104,14 @@ namespace Android.Webkit
                 LoadUrl(url);
         }
 
-        public PermissionRequest PedirPermissao(params string[] recursos)
+        // Um recurso da página (imagem, ícone) que não carrega.
+        public void FalharRecurso(string descricao) =>
+            Dispositivo.Postar(0, () => cliente?.OnReceivedError(this, new Pedido(false), new WebResourceError(descricao)));
+
+        // Um quadro da página, vindo de 'origem', pede recursos.
+        public PermissionRequest PedirPermissao(string origem, params string[] recursos)
         {
-            var pedido = new PermissionRequest(recursos);
+            var pedido = new PermissionRequest(origem, recursos);
             cromo?.OnPermissionRequest(pedido);
             return pedido;
         }

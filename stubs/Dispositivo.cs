@@ -18,18 +18,20 @@ namespace Android
         static List<(long quando, long ordem, Action acao)> fila;
         static long ordem;
 
-        public static long Agora { get; private set; }
-        public static Assembly App { get; private set; }
-        public static Application Aplicacao { get; private set; }
-        public static List<string> Tela { get; private set; }
-        public static List<Activity> Atividades { get; private set; }
-        public static Dictionary<Type, Service> Servicos { get; private set; }
-        public static HashSet<string> Canais { get; private set; }
-        public static List<Notification> Notificacoes { get; private set; }
-        public static List<Dialog> Dialogos { get; private set; }
-        public static bool Rede { get; set; }
-        public static Dictionary<string, bool> Provedores { get; private set; }
-        public static Location UltimaLocalizacao { get; set; }
+        public static long Agora;
+        public static Assembly App;
+        public static Application Aplicacao;
+        public static List<string> Tela;
+        public static List<Activity> Atividades;
+        public static Dictionary<Type, Service> Servicos;
+        public static HashSet<string> Canais;
+        public static List<Notification> Notificacoes;
+        public static List<Dialog> Dialogos;
+        public static bool Rede;
+        public static Dictionary<string, bool> Provedores;
+        public static Location UltimaLocalizacao;
+        public static List<ILocationListener> Ouvintes;
+        internal static Dictionary<(int, Type), PendingIntent> Pendentes;
         internal static List<(BroadcastReceiver receptor, IntentFilter filtro, Context contexto)> Receptores;
         internal static Dictionary<string, Dictionary<string, string>> Preferencias;
         internal static List<Action<byte[], int, int>> Camera;
@@ -38,22 +40,24 @@ namespace Android
 
         public static void Reiniciar()
         {
-            fila = new List<(long, long, Action)>();
+            fila = new();
             Agora = 0;
             App = null;
-            Aplicacao = new Application();
-            Tela = new List<string>();
-            Atividades = new List<Activity>();
-            Servicos = new Dictionary<Type, Service>();
-            Canais = new HashSet<string>();
-            Notificacoes = new List<Notification>();
-            Dialogos = new List<Dialog>();
+            Aplicacao = new();
+            Tela = new();
+            Atividades = new();
+            Servicos = new();
+            Canais = new();
+            Notificacoes = new();
+            Dialogos = new();
             Rede = true;
-            Provedores = new Dictionary<string, bool> { ["gps"] = true, ["network"] = true };
+            Provedores = new() { ["gps"] = true, ["network"] = true };
             UltimaLocalizacao = null;
-            Receptores = new List<(BroadcastReceiver, IntentFilter, Context)>();
-            Preferencias = new Dictionary<string, Dictionary<string, string>>();
-            Camera = new List<Action<byte[], int, int>>();
+            Ouvintes = new();
+            Pendentes = new Dictionary<(int, Type), PendingIntent>();
+            Receptores = new();
+            Preferencias = new();
+            Camera = new();
             Firebase.Iid.FirebaseInstanceId.Instance.Token = null;
         }
 
@@ -101,7 +105,7 @@ namespace Android
             atividade.Iniciar();
         }
 
-        // O serviço do app que é (ou herda de) 'tipo', criado na primeira vez, como o Android faz pelo manifesto.
+        // O serviço do app que herda de 'tipo', criado na primeira vez, como pelo manifesto.
         internal static Service Servico(Type tipo)
         {
             tipo = App.GetTypes().Single(t => tipo.IsAssignableFrom(t) && !t.IsAbstract);

@@ -10,7 +10,7 @@ namespace Firebase.Iid
 {
     public class FirebaseInstanceId
     {
-        public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
+        public static FirebaseInstanceId Instance { get; } = new();
         public string Token { get; internal set; }
     }
 
@@ -30,7 +30,7 @@ namespace Firebase.Messaging
         public RemoteMessage(string from, string title, string body, IDictionary<string, string> data)
         {
             From = from;
-            notificacao = new Notification { Title = title, Body = body };
+            notificacao = title == null && body == null ? null : new Notification { Title = title, Body = body };
             Data = data;
         }
 
@@ -40,8 +40,8 @@ namespace Firebase.Messaging
 
         public class Notification
         {
-            public string Title { get; set; }
-            public string Body { get; set; }
+            public string Title;
+            public string Body;
         }
     }
 

@@ -5,7 +5,7 @@ namespace Plugin.Geolocator
 {
     public static class CrossGeolocator
     {
-        public static Geolocator Current { get; } = new Geolocator();
+        public static Geolocator Current { get; } = new();
     }
 
     public class Geolocator

@@ -10,17 +10,17 @@ namespace ZXing.Mobile
 {
     public class MobileBarcodeScanningOptions
     {
-        public List<BarcodeFormat> PossibleFormats { get; set; }
-        public bool? AutoRotate { get; set; }
+        public List<BarcodeFormat> PossibleFormats;
+        public bool? AutoRotate;
     }
 
     public class MobileBarcodeScanner
     {
         Action<byte[], int, int> leitor;
 
-        public bool UseCustomOverlay { get; set; }
-        public string TopText { get; set; }
-        public View CustomOverlay { get; set; }
+        public bool UseCustomOverlay;
+        public string TopText;
+        public View CustomOverlay;
 
         public static void Initialize(Application app) { }
         public void AutoFocus() { }

@@ -12,9 +12,9 @@ namespace Plataforma.Droid.Tests
     // Cada teste começa num aparelho novo, com o servidor da plataforma em 127.0.0.1 posto na configuração URL.
     public abstract class Aparelho : IDisposable
     {
-        protected readonly HttpListener servidor = new HttpListener();
+        protected readonly HttpListener servidor = new();
         protected readonly string url;
-        readonly BlockingCollection<(string caminho, string corpo)> postados = new BlockingCollection<(string, string)>();
+        readonly BlockingCollection<(string caminho, string corpo)> postados = new();
 
         protected Aparelho()
         {

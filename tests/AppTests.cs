@@ -27,11 +27,20 @@ namespace Plataforma.Droid.Tests
             Assert.Single(Dispositivo.Atividades);
             Dispositivo.Rodar(1);
             Assert.Empty(Dispositivo.Atividades);
+            Abrir();
+            Dispositivo.Rede = true;
+            Dispositivo.Rodar(1000);
+            Assert.Single(Dispositivo.Atividades);
         }
 
         [Fact]
         public void ErroNaPaginaAvisaEFecha()
         {
+            Abrir();
+            WebView.FalharRecurso("net::ERR_FILE_NOT_FOUND");
+            Dispositivo.Rodar(2000);
+            Assert.Empty(Dispositivo.Dialogos);
+            Tela.Finish();
             servidor.Stop();
             Abrir();
             Assert.Matches("^ProgressDialog: Ocorreu um errro, tente novamente!\n.+", Ultima);
@@ -50,6 +59,8 @@ namespace Plataforma.Droid.Tests
             Assert.Equal("outro app: android.intent.action.DIAL tel:1133334444", Ultima);
             WebView.Tocar("http://outro.example/");
             Assert.Equal("outro app: android.intent.action.VIEW http://outro.example/", Ultima);
+            WebView.Tocar(url + "0/");
+            Assert.Equal("outro app: android.intent.action.VIEW " + url + "0/", Ultima);
             WebView.Tocar(url + "/imprimirPreVenda?id=1");
             Assert.Equal("outro app: android.intent.action.VIEW " + url + "/imprimirPreVenda?id=1", Ultima);
             WebView.Tocar(url + "/beldezo/#/pedidos");
@@ -69,11 +80,12 @@ namespace Plataforma.Droid.Tests
         }
 
         [Fact]
-        public void PermissoesDaPaginaSaoConcedidas()
+        public void PermissoesSoSaoConcedidasAoServidor()
         {
             Abrir();
-            var pedido = WebView.PedirPermissao("android.webkit.resource.VIDEO_CAPTURE", "android.webkit.resource.AUDIO_CAPTURE");
+            var pedido = WebView.PedirPermissao(url + "/", "android.webkit.resource.VIDEO_CAPTURE", "android.webkit.resource.AUDIO_CAPTURE");
             Assert.Equal(pedido.GetResources(), pedido.Concedidos);
+            Assert.Null(WebView.PedirPermissao(url + "0/", "android.webkit.resource.VIDEO_CAPTURE").Concedidos);
         }
     }
 
@@ -113,6 +125,9 @@ namespace Plataforma.Droid.Tests
             SemLocalizacao();
             Js.VerificarGPS();
             Assert.Equal(new[] { "toast Long: Por favor, ative o GPS para prosseguir.", "script: javascript:voltar(); void(0);" }, Dispositivo.Tela.TakeLast(2));
+            var tela = Tela;
+            tela.Finish();
+            Assert.DoesNotContain(tela, Dispositivo.Ouvintes);
         }
 
         [Fact]

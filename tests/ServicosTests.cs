@@ -43,6 +43,9 @@ namespace Plataforma.Droid.Tests
             Abrir();
             Js.SaveUser("12345678900");
             TokenEnviado(ServicoPush.EmitirToken(), "12345678900");
+            servidor.Stop();
+            ServicoPush.EmitirToken();
+            Js.SaveUser("12345678900");
         }
 
         [Fact]
@@ -55,6 +58,9 @@ namespace Plataforma.Droid.Tests
             Assert.Equal("notificação: Pedido: Seu pedido saiu", Ultima);
             notificacao.ContentIntent.Send();
             Assert.Contains("aberta: MainActivity pedido=42", Dispositivo.Tela);
+            ServicoPush.Entregar(new Firebase.Messaging.RemoteMessage("plataforma", null, null, new Dictionary<string, string> { ["pedido"] = "43" }));
+            Dispositivo.Notificacoes.Last().ContentIntent.Send();
+            Assert.Contains("aberta: MainActivity pedido=43", Dispositivo.Tela);
         }
 
         [Fact]
@@ -90,7 +96,7 @@ namespace Plataforma.Droid.Tests
             Assert.Equal("AlertDialog: Pedido - Confirma?", Ultima);
             Dialogs.Hide();
             Dialogs.Commit();
-            Assert.Single(Dispositivo.Dialogos);
+            Assert.Empty(Dispositivo.Dialogos);
         }
     }
 }

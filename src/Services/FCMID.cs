@@ -24,8 +24,15 @@ namespace PlataformaMobile.Droid.Services
 
         private async void AtualizaToken()
         {
-            var restService = new RestService();
-            await restService.AtualizaToken();
+            try
+            {
+                var restService = new RestService();
+                await restService.AtualizaToken();
+            }
+            catch (Exception ex)
+            {
+                System.Console.Write("Erro ao atualizar token: " + ex.Message);
+            }
         }
     }
 }

@@ -18,10 +18,10 @@ namespace PlataformaMobile.Droid.Services
         public override void OnMessageReceived(RemoteMessage message)
         {
             Log.Debug(TAG, "From: " + message.From);
-            string messageBody = message.GetNotification().Body;
+            string messageBody = message.GetNotification()?.Body;
             Log.Debug(TAG, "Notification Message Body: " + messageBody);
 
-            SendNotification(messageBody, message.GetNotification().Title, message.Data);
+            SendNotification(messageBody, message.GetNotification()?.Title, message.Data);
         }
 
         void SendNotification(string messageBody, string title, IDictionary<string, string> data)
@@ -33,7 +33,7 @@ namespace PlataformaMobile.Droid.Services
                 intent.PutExtra(key, data[key]);
             }
 
-            var pendingIntent = PendingIntent.GetActivity(this, NOTIFICATION_ID, intent, PendingIntentFlags.Immutable);
+            var pendingIntent = PendingIntent.GetActivity(this, NOTIFICATION_ID, intent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
 
             var notificationBuilder = new Android.Support.V4.App.NotificationCompat.Builder(this, CHANNEL_ID)
                 .SetSmallIcon(Resource.Mipmap.ic_launcher)

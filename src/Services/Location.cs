@@ -15,6 +15,8 @@ namespace PlataformaMobile.Droid.Services
     {
         Looper mServiceLooper;
         ServiceHandler mServiceHandler;
+        ReceiverAlarm alarm;
+        PendingIntent pendingIntent;
 
         public override IBinder OnBind(Intent intent)
         {
@@ -31,11 +33,11 @@ namespace PlataformaMobile.Droid.Services
             mServiceLooper = thread.Looper;
             mServiceHandler = new ServiceHandler(mServiceLooper);
 
-            ReceiverAlarm alarm = new ReceiverAlarm();
+            alarm = new ReceiverAlarm();
             RegisterReceiver(alarm, new IntentFilter("com.vellanex.plataforma"));
 
             AlarmManager alarmManager = (AlarmManager)GetSystemService(AlarmService);
-            PendingIntent pendingIntent = PendingIntent.GetBroadcast(this, 0, new Intent("com.vellanex.plataforma"), PendingIntentFlags.CancelCurrent);
+            pendingIntent = PendingIntent.GetBroadcast(this, 0, new Intent("com.vellanex.plataforma"), PendingIntentFlags.CancelCurrent);
             alarmManager.SetRepeating(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime(), 60000, pendingIntent);
         }
 
@@ -49,6 +51,9 @@ namespace PlataformaMobile.Droid.Services
 
         public override void OnDestroy()
         {
+            UnregisterReceiver(alarm);
+            ((AlarmManager)GetSystemService(AlarmService)).Cancel(pendingIntent);
+            mServiceLooper.Quit();
             base.OnDestroy();
         }
     }

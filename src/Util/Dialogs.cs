@@ -10,6 +10,7 @@ namespace PlataformaMobile.Droid.Util
         #region Atributos
         static ProgressDialog progressDialog;
         static AlertDialog.Builder alertDialog;
+        static AlertDialog alertDialogShown;
 
         // Atributos úteis
         static Context mContext;
@@ -94,7 +95,7 @@ namespace PlataformaMobile.Droid.Util
                     break;
                 case TYPES.DIALOG:
                     if (alertDialog != null)
-                        alertDialog.Show();
+                        alertDialogShown = alertDialog.Show();
                     break;
             }
         }
@@ -108,6 +109,7 @@ namespace PlataformaMobile.Droid.Util
                         progressDialog.Hide();
                     break;
                 case TYPES.DIALOG:
+                    alertDialogShown?.Dismiss();
                     if (alertDialog != null)
                     {
                         alertDialog.Dispose();
