@@ -85,8 +85,9 @@ namespace Android.App
         // O mesmo código e atividade devolvem o PendingIntent que já existe; UpdateCurrent troca seus extras.
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            if (!Dispositivo.Pendentes.TryGetValue((requestCode, intent.Componente), out var pendente))
-                Dispositivo.Pendentes[(requestCode, intent.Componente)] = pendente = new PendingIntent { contexto = context, intent = intent };
+            var chave = (requestCode, intent.Componente);
+            if (!Dispositivo.Pendentes.TryGetValue(chave, out var pendente))
+                Dispositivo.Pendentes[chave] = pendente = new PendingIntent { contexto = context, intent = intent };
             else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
                 pendente.intent = intent;
             return pendente;

@@ -54,7 +54,7 @@ namespace Android
             Provedores = new() { ["gps"] = true, ["network"] = true };
             UltimaLocalizacao = null;
             Ouvintes = new();
-            Pendentes = new Dictionary<(int, Type), PendingIntent>();
+            Pendentes = new();
             Receptores = new();
             Preferencias = new();
             Camera = new();
