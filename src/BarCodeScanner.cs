@@ -37,8 +37,7 @@ namespace PlataformaMobile.Droid
 
         public Task<Result> Scan()
         {
-            var _return = this.Scanner.Scan(Options);
-            return _return;
+            return this.Scanner.Scan(Options);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace PlataformaMobile.Droid.Services
             json.Add("CPF", TempData.CPFUsuario);
             
             HttpContent content = new StringContent(json.ToString(), Encoding.UTF8, "application/json");
-            HttpResponseMessage response = await client.PostAsync(uri, content);
+            await client.PostAsync(uri, content);
         }
     }
 }
