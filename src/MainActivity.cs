@@ -17,7 +17,7 @@ namespace Plataforma.Droid
             context = Application;
 
             //criando o canal das notificações (Android 8+)
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 var notificationManager = (NotificationManager)GetSystemService(NotificationService);
                 notificationManager.CreateNotificationChannel(new NotificationChannel(FCMMessage.CHANNEL_ID, "Plataforma", NotificationImportance.Default));

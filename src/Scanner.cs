@@ -31,7 +31,7 @@ namespace PlataformaMobile.Droid
             base.OnCreate (savedInstanceState);
 
             //definindo cor da statusBar
-            if((int)Build.VERSION.SdkInt >= 21)
+            if(Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 Window.SetStatusBarColor(Color.Rgb(60, 141, 188));
             }

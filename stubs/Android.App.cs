@@ -313,7 +313,7 @@ namespace Android.OS
 {
     public class Bundle : Java.Lang.Object { }
     public interface IBinder { }
-    public enum BuildVersionCodes { P = 28 }
+    public enum BuildVersionCodes { Lollipop = 21, O = 26, P = 28 }
 
     public static class Build
     {
